@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CarExit : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
