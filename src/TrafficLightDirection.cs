@@ -1,0 +1,1 @@
+public enum TrafficLightDirection { NORTH, EAST, SOUTH, WEST, NONE }
