@@ -98,7 +98,7 @@ public static class Host
     {
         o.WriteLine($"scene {Engine.sceneName} at {Time.time:0.00} s");
         foreach (TMP_Text t in Object.FindObjectsOfType<TMP_Text>().Where(t => t.enabled))
-            o.WriteLine($"text {t.name}: \"{t.text}\" scale {t.transform.localScale.x:0.##} size {t.fontSize} color {t.color}");
+            o.WriteLine($"text {t.name}: \"{t.text?.Replace("\n", "\\n")}\" at {t.transform.localPosition.x:0} scale {t.transform.localScale.x:0.##} size {t.fontSize} color {t.color}");
         foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>())
             o.WriteLine($"textmesh {t.name}: \"{t.text}\" size {t.fontSize} color {t.color} font {t.font?.name} material {t.GetComponent<Renderer>().sharedMaterial?.name}");
         foreach (Image i in Object.FindObjectsOfType<Image>())
@@ -108,6 +108,7 @@ public static class Host
             o.WriteLine($"red lights {RoadManager.instance.redLightsLeft}/{RoadManager.instance.maxRedLights}, level {GameManager.instance.level}, timer {(GameManager.instance.timerOn ? "on" : "off")}{(GameManager.instance.gameOver ? ", game over" : "")}");
         var cars = RoadManager.instance.activeCars;
         o.WriteLine($"cars active {cars.Count} stationary {cars.Count(c => !c.isMoving)} boosting {cars.Count(c => c.boosting)} cleared {GameManager.instance.carsCleared}");
+        foreach (CarObject car in cars) o.WriteLine($"  car {car.movingDirection} at {car.transform.position} moving {car.isMoving}");
         foreach (CrossroadObject c in RoadManager.instance.crossroadObjects)
         {
             string lights = Sides(c, d => Light(c, d) != null && Light(c, d).on);

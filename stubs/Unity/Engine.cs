@@ -32,6 +32,7 @@ namespace UnityEngine
             coroutines.Clear();
             DG.Tweening.DOTween.KillAll();
             Random.InitState(1);
+            quit = false;
             sceneName = name;
             loading = true;
             builders[name]();
