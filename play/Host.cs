@@ -86,7 +86,7 @@ public static class Host
         d == TrafficLightDirection.NORTH ? c.trafficLightColliderNorth : d == TrafficLightDirection.EAST ? c.trafficLightColliderEast
         : d == TrafficLightDirection.SOUTH ? c.trafficLightColliderSouth : c.trafficLightColliderWest;
 
-    static Transform Spawn(CrossroadObject c, TrafficLightDirection d) =>
+    public static Transform Spawn(CrossroadObject c, TrafficLightDirection d) =>
         d == TrafficLightDirection.NORTH ? c.carSpawnNorth : d == TrafficLightDirection.EAST ? c.carSpawnEast
         : d == TrafficLightDirection.SOUTH ? c.carSpawnSouth : c.carSpawnWest;
 

@@ -18,14 +18,11 @@ public class MenuTests
             foreach (CrossroadObject b in crossroads)
                 foreach (TrafficLightDirection d in new[] { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST })
                     if (b.crossroadNodePosition == a.crossroadNodePosition + RoadManager.instance.DirectionToVectorDir(d) * 30f)
-                        Assert.False(Spawn(a, d).gameObject.activeSelf || Spawn(b, RoadManager.instance.GetOppositeDir(d)).gameObject.activeSelf);
+                        Assert.False(Host.Spawn(a, d).gameObject.activeSelf || Host.Spawn(b, RoadManager.instance.GetOppositeDir(d)).gameObject.activeSelf);
             Assert.Equal(a.completed ? 8 : 0, a.treehandlers.Sum(h => h.trees.Count(t => t.gameObject.activeSelf)));
         }
         Assert.Empty(RoadManager.instance.activeCars);
     }
-
-    static Transform Spawn(CrossroadObject c, TrafficLightDirection d) =>
-        d == TrafficLightDirection.NORTH ? c.carSpawnNorth : d == TrafficLightDirection.EAST ? c.carSpawnEast : d == TrafficLightDirection.SOUTH ? c.carSpawnSouth : c.carSpawnWest;
 
     [Fact]
     public void StartGrowsTheLoadingImageAndLoadsTheGameOnce()

@@ -51,7 +51,8 @@ static class Play
     {
         Load("Game");
         CrossroadObject first = RoadManager.instance.crossroadObjects[0];
-        return Do("wait 1", At("click", first, TrafficLightDirection.NORTH), At("click", first, TrafficLightDirection.EAST), At("click", first, TrafficLightDirection.SOUTH))
+        Do("wait 1");
+        return Do(At("click", first, TrafficLightDirection.NORTH), At("click", first, TrafficLightDirection.EAST), At("click", first, TrafficLightDirection.SOUTH))
             + Until(() => GameManager.instance.level == 2, 100);
     }
 }
