@@ -73,8 +73,8 @@ public static class Host
             return;
         }
         var data = new PointerEventData(EventSystem.current);
-        foreach (IPointerEnterHandler h in target.gameObject.GetComponentsInChildren<IPointerEnterHandler>()) h.OnPointerEnter(data);
-        foreach (IPointerClickHandler h in target.gameObject.GetComponentsInChildren<IPointerClickHandler>()) h.OnPointerClick(data);
+        (target as IPointerEnterHandler)?.OnPointerEnter(data);
+        (target as IPointerClickHandler)?.OnPointerClick(data);
         button.onClick.Invoke();
         Engine.Frame();
     }

@@ -63,7 +63,7 @@ public class GameTests
         string printed = Play.LevelUp();
         float timeAtClear = GameManager.instance.startTime;
         Assert.Contains("sound: levelUp", printed);
-        Assert.All(First.gameObject.GetComponentsInChildren<TrafficLightCollider>(), l => Assert.False(l.on));
+        Assert.All(new[] { NORTH, EAST, SOUTH, WEST }, d => Assert.False(Host.Light(First, d).on));
         Assert.Empty(RoadManager.instance.activeCars);
         Assert.Contains(UIManager.instance.levelClearFeedbackText.text, UIManager.instance.levelClearMessages);
         Assert.Equal("Traffic Guard Trainee", UIManager.instance.rankText.text);

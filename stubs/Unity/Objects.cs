@@ -153,15 +153,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInChildren<T>() where T : class
-        {
-            var found = new List<T>();
-            foreach (Component c in components)
-                if (c is T t) found.Add(t);
-            foreach (Transform child in transform.children) found.AddRange(child.gameObject.GetComponentsInChildren<T>());
-            return found.ToArray();
-        }
-
         public bool CompareTag(string t) => tag == t;
     }
 
