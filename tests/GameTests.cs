@@ -88,8 +88,11 @@ public class GameTests
     public void TimeOutEndsTheGame()
     {
         Play.Load("Game");
-        Assert.Contains("sound: gameover", Play.Do("wait 121"));
-        Assert.True(GameManager.instance.gameOver);
+        Play.Do("wait 119.9");
+        Assert.Contains("sound: gameover", Play.Until(() => GameManager.instance.gameOver, 1));
+        // The idle shake stays within 0.5 of the camera's place; the game-over shake goes further.
+        Play.Until(() => (Camera.main.transform.localPosition - new Vector3(0, 100, 0)).magnitude > 0.6f, 1);
+        Play.Do("wait 1");
         Assert.Empty(RoadManager.instance.activeCars);
         Assert.Equal(1f, UIManager.instance.gameOverText.rectTransform.localScale.x, 2);
         Assert.Equal(1f, UIManager.instance.gameOverBGImage.rectTransform.localScale.x, 2);

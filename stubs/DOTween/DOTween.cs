@@ -100,8 +100,6 @@ namespace DG.Tweening
             return count;
         }
 
-        internal static void KillAll() { tweens.Clear(); }
-
         // Called by the engine stand-in once a frame.
         internal static void Step(float dt)
         {

@@ -30,7 +30,6 @@ namespace UnityEngine
             objects.Clear();
             components.Clear();
             coroutines.Clear();
-            DG.Tweening.DOTween.KillAll();
             Random.InitState(1);
             quit = false;
             sceneName = name;

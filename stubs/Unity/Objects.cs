@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (object copy in map.Values)
                 for (Type t = copy.GetType(); t != typeof(object); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.FieldType.IsValueType || f.FieldType.IsArray)
+                        if (!f.FieldType.IsValueType)
                             f.SetValue(copy, Remap(f.GetValue(copy), map));
             var clone = (GameObject)map[root];
             clone.name = root.name + "(Clone)";
