@@ -80,7 +80,7 @@ public static class Host
     }
 
     static string Sides(CrossroadObject c, Func<TrafficLightDirection, bool> test) =>
-        string.Concat(new[] { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST }.Where(test).Select(d => d.ToString()[0]));
+        string.Concat(Scenes.Directions.Where(test).Select(d => d.ToString()[0]));
 
     public static TrafficLightCollider Light(CrossroadObject c, TrafficLightDirection d) =>
         d == TrafficLightDirection.NORTH ? c.trafficLightColliderNorth : d == TrafficLightDirection.EAST ? c.trafficLightColliderEast
@@ -103,7 +103,7 @@ public static class Host
             o.WriteLine($"textmesh {t.name}: \"{t.text}\" size {t.fontSize} color {t.color} font {t.font?.name} material {t.GetComponent<Renderer>().sharedMaterial?.name}");
         foreach (Image i in Object.FindObjectsOfType<Image>())
             o.WriteLine($"image {i.name}: fill {i.fillAmount:0.00} scale {i.transform.localScale.x:0.##}");
-        if (GameManager.instance == null || Engine.sceneName == "Benchmark03") return;
+        if (Engine.sceneName == "Benchmark03") return;
         if (!GameManager.instance.mainMenu)
             o.WriteLine($"red lights {RoadManager.instance.redLightsLeft}/{RoadManager.instance.maxRedLights}, level {GameManager.instance.level}, timer {(GameManager.instance.timerOn ? "on" : "off")}{(GameManager.instance.gameOver ? ", game over" : "")}");
         var cars = RoadManager.instance.activeCars;
@@ -116,7 +116,7 @@ public static class Host
             int trees = c.treehandlers.Sum(h => h.trees.Count(t => t.gameObject.activeSelf));
             o.Write($"crossroad at {c.crossroadNodePosition} scale {c.transform.localScale.x:0.##} open {Sides(c, d => Spawn(c, d).gameObject.activeSelf)} lights [{lights}] pads [{pads}] trees {trees}");
             if (c.trafficLightColliderNorth != null)
-                foreach (TrafficLightDirection d in new[] { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST })
+                foreach (TrafficLightDirection d in Scenes.Directions)
                 {
                     Vector3 p = TogglerOnScreen(c, d);
                     o.Write($" {d.ToString()[0]}@{p.x:0},{p.y:0}{(Light(c, d).trafficLightToggler.abilitySelector.activeSelf ? "*" : "")}");

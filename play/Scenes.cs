@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const int CarLayer = 8, ButtonLayer = 9, RoadLayer = 10;
-    static readonly TrafficLightDirection[] Directions = { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST };
+    public static readonly TrafficLightDirection[] Directions = { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST };
     // The turn of each direction's inbound cars, as CrossroadObject.SpawnCar sets it.
     static readonly float[] Turns = { -90f, 0f, 90f, 180f };
 

@@ -63,14 +63,14 @@ public class GameTests
         string printed = Play.LevelUp();
         float timeAtClear = GameManager.instance.startTime;
         Assert.Contains("sound: levelUp", printed);
-        Assert.All(new[] { NORTH, EAST, SOUTH, WEST }, d => Assert.False(Host.Light(First, d).on));
+        Assert.All(Scenes.Directions, d => Assert.False(Host.Light(First, d).on));
         Assert.Empty(RoadManager.instance.activeCars);
         Assert.Contains(UIManager.instance.levelClearFeedbackText.text, UIManager.instance.levelClearMessages);
         Assert.Equal("Traffic Guard Trainee", UIManager.instance.rankText.text);
         Assert.Contains(">2</color>", UIManager.instance.levelText.text);
 
         CrossroadObject second = RoadManager.instance.crossroadObjects[1];
-        TrafficLightDirection toward = new[] { NORTH, EAST, SOUTH, WEST }.First(d => second.crossroadNodePosition == First.crossroadNodePosition + RoadManager.instance.DirectionToVectorDir(d) * 30f);
+        TrafficLightDirection toward = Scenes.Directions.First(d => second.crossroadNodePosition == First.crossroadNodePosition + RoadManager.instance.DirectionToVectorDir(d) * 30f);
         Assert.False(Host.Spawn(First, toward).gameObject.activeSelf || Host.Spawn(second, RoadManager.instance.GetOppositeDir(toward)).gameObject.activeSelf);
 
         printed = Play.Do("wait 3");
@@ -125,7 +125,7 @@ public class GameTests
         Assert.Equal(0f, boost.cooldownImg.fillAmount, 2);
 
         CrossroadObject second = RoadManager.instance.crossroadObjects[1];
-        TrafficLightDirection lane = new[] { NORTH, EAST, SOUTH, WEST }.First(d => Host.Spawn(second, d).gameObject.activeSelf);
+        TrafficLightDirection lane = Scenes.Directions.First(d => Host.Spawn(second, d).gameObject.activeSelf);
         TrafficLightToggler toggler = Host.Light(second, lane).trafficLightToggler;
 
         Play.Do("press boost", Play.At("move", second, lane));

@@ -16,7 +16,7 @@ public class MenuTests
         foreach (CrossroadObject a in crossroads)
         {
             foreach (CrossroadObject b in crossroads)
-                foreach (TrafficLightDirection d in new[] { TrafficLightDirection.NORTH, TrafficLightDirection.EAST, TrafficLightDirection.SOUTH, TrafficLightDirection.WEST })
+                foreach (TrafficLightDirection d in Scenes.Directions)
                     if (b.crossroadNodePosition == a.crossroadNodePosition + RoadManager.instance.DirectionToVectorDir(d) * 30f)
                         Assert.False(Host.Spawn(a, d).gameObject.activeSelf || Host.Spawn(b, RoadManager.instance.GetOppositeDir(d)).gameObject.activeSelf);
             Assert.Equal(a.completed ? 8 : 0, a.treehandlers.Sum(h => h.trees.Count(t => t.gameObject.activeSelf)));

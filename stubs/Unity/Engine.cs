@@ -68,7 +68,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        static bool Live(Component c) => c is MonoBehaviour b && b.awoken && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
+        static bool Live(Component c) => c is MonoBehaviour b && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
 
         // One frame: Start, Update, coroutines, tweens, end of frame, then a pending scene load.
         public static void Frame()

@@ -18,14 +18,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-        public static T[] FindObjectsOfType<T>() where T : class
-        {
-            var found = new List<T>();
-            foreach (Component c in Engine.components)
-                if (c is T t && c.gameObject.activeInHierarchy) found.Add(t);
-            return found.ToArray();
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
         // Clones the whole hierarchy under the original's GameObject; every reference into that
@@ -64,6 +56,14 @@ namespace UnityEngine
             }
             Engine.Wake(clone);
             return (Object)map[original];
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : class
+        {
+            var found = new List<T>();
+            foreach (Component c in Engine.components)
+                if (c is T t && c.gameObject.activeInHierarchy) found.Add(t);
+            return found.ToArray();
         }
 
         static void Collect(GameObject go, List<GameObject> into)
