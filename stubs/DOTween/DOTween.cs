@@ -10,7 +10,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, InQuad, OutQuad, InCubic, InOutCubic, OutCirc, InOutCirc, InOutExpo, InOutElastic, OutBounce }
+    public enum Ease { Linear, InSine, InQuad, OutQuad, InCubic, InOutCubic, OutCirc, InOutCirc, InOutExpo, InOutElastic, OutBounce }
 
     public enum LoopType { Restart, Yoyo }
 

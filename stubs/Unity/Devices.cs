@@ -35,7 +35,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         Material own;
 

@@ -169,7 +169,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -244,9 +243,6 @@ namespace UnityEngine
             if (parent != null) parent.children[parent.children.IndexOf(t)] = this;
             foreach (Transform child in children) child.parent = this;
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         public Vector3 TransformPoint(Vector3 p)
         {

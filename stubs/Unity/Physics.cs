@@ -29,7 +29,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
         public Transform transform => collider?.transform;
     }
 
@@ -90,7 +89,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (near <= far && near < hitInfo.distance)
-                    hitInfo = new RaycastHit { collider = box, distance = near, point = ray.origin + ray.direction * near };
+                    hitInfo = new RaycastHit { collider = box, distance = near };
             }
             return hitInfo.collider != null;
         }
@@ -99,7 +98,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public const int pixelWidth = 1280, pixelHeight = 720;
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
