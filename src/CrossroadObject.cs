@@ -337,7 +337,7 @@ public class CrossroadObject : MonoBehaviour
     public bool canSpawn(Transform carSpawnTransform)
     {
         bool spawnAllowed = true;
-        if (!canStartSpawning)
+        if (!canStartSpawning || CarPool.instance.GetPooledObject() == null)
         {
             return false;
         }

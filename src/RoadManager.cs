@@ -110,6 +110,8 @@ public class RoadManager : MonoBehaviour
     {
         GameManager.instance.timerOn = false;
         int rand = Random.Range(0, crossroadObjects.Count);
+        while (!crossroadObjects[rand].hasOpenConnections())
+            rand = Random.Range(0, crossroadObjects.Count);
 
         // Spawn a random valid intersection
         if (crossroadObjects[rand].hasOpenConnections())
@@ -164,6 +166,7 @@ public class RoadManager : MonoBehaviour
             {
                 newCrossroad = Instantiate(menuCrossRoadPrefab, newSpawn, Quaternion.identity);
             }
+            crossroadID++;
             newCrossroad.Initialize(newSpawn, crossroadID);
 
             // 3 mark open direction as used on new intersection

@@ -272,7 +272,10 @@ public class UIManager : MonoBehaviour
     public void ShowPromotionText()
     {
         // Display text <public so we can listen to this in other scripts if this is needed in the future, to make the game juicier>
-        promotionEvent();
+        if (promotionEvent != null)
+        {
+            promotionEvent();
+        }
 
         AudioEngine.GetInstance().PlayAudioEffect(1,
             AudioEngine.GetInstance().afx_promotion);

@@ -49,6 +49,11 @@ public class RuleTests
         Assert.False(crossroad.canSpawn(crossroad.carSpawnNorth));
         car.transform.position = crossroad.carSpawnNorth.position + new Vector3(7f, 0, 0);
         Assert.True(crossroad.canSpawn(crossroad.carSpawnNorth));
+
+        // With every pooled car taken, spawning does nothing.
+        foreach (CarObject pooled in CarPool.instance.pooledObjects) pooled.gameObject.SetActive(true);
+        for (int i = 0; i < 8; i++) crossroad.SpawnCar();
+        Assert.Empty(RoadManager.instance.activeCars);
     }
 
     [Fact]
@@ -78,5 +83,27 @@ public class RuleTests
         Assert.Equal(4, RoadManager.instance.maxRedLights);
         Assert.Equal(4, RoadManager.instance.redLightsLeft);
         Assert.Equal(3, GameManager.instance.level);
+    }
+
+    [Fact]
+    public void LevelAdvanceSkipsACrossroadWithNoOpenSide()
+    {
+        Play.Do("wait 1");
+        RoadManager.instance.AddNewCrossRoads(true);
+        foreach (TrafficLightDirection d in Scenes.Directions) RoadManager.instance.crossroadObjects[0].CloseConnection(d);
+        for (int i = 0; i < 3; i++) RoadManager.instance.AddNewCrossRoads(true);
+        Assert.Equal(5, GameManager.instance.level);
+        Assert.Equal(5, RoadManager.instance.crossroadObjects.Count);
+    }
+
+    [Fact]
+    public void PromotionWithNoListenerStillResumesTheTimer()
+    {
+        Play.Do("wait 1");
+        UIManager.instance.promotionEvent = null;
+        RoadManager.instance.AddNewCrossRoads(true);
+        Play.Do("wait 5");
+        Assert.StartsWith("You got a promotion!", UIManager.instance.promotionText.text);
+        Assert.True(GameManager.instance.timerOn);
     }
 }
