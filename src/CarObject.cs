@@ -112,9 +112,9 @@ public class CarObject : MonoBehaviour
         }
     }
 
-    void Move(Vector3 velocity)
+    void Move(Vector3 direction)
     {
-        float targetVelocityZ = velocity.z * moveSpeed;
+        float targetVelocityZ = direction.z * moveSpeed;
         velocity.z = Mathf.SmoothDamp(velocity.z, targetVelocityZ, ref velocityZSmoothing, accelerationTime);
         transform.Translate(velocity * Time.deltaTime);
     }

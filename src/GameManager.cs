@@ -80,7 +80,6 @@ public class GameManager : MonoBehaviour
     {
         string returnTimeString;
         float t = timeToConver;
-        t -= Time.deltaTime;
 
         float min = (int)t / 60;
         float sec = t % 60;
@@ -151,7 +150,7 @@ public class GameManager : MonoBehaviour
         {
             UIManager.instance.UpdateJamMeter(0.0f);
         }
-        else if (stationaryCars > 1)
+        else if (stationaryCars > 0)
         {
             float jamResult = 0;
             jamResult = stationaryCars / (8 * RoadManager.instance.crossroadObjects.Count);

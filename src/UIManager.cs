@@ -288,13 +288,14 @@ public class UIManager : MonoBehaviour
         // banner grows from 0 to 1.
         promotionText.rectTransform.DOBlendableScaleBy(new Vector3(1.0f, 1.0f, 1.0f), 0.5f).SetEase(Ease.InOutExpo);
 
+        promotionImageBG.rectTransform.DOKill();
         promotionImageBG.rectTransform
             .DOBlendableScaleBy(new Vector3(1.0f, 1.0f, 1.0f), 0.5f)
             .SetEase(Ease.OutBounce)
             .OnComplete(HidePromotionText);
 
-        // SetLoops(-1) makes the background spin forever. The hide only scales it to zero and
-        // never stops the spin.
+        // SetLoops(-1) makes the background spin forever. The hide only scales it to zero, so each
+        // banner first kills the spin of the one before.
         promotionImageBG.rectTransform
             .DOLocalRotate(new Vector3(0.0f, 0.0f, -360.0f), 3.25f, RotateMode.LocalAxisAdd).SetLoops(-1)
             .SetEase(Ease.Linear);
