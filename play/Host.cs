@@ -79,7 +79,7 @@ public static class Host
         Engine.Frame();
     }
 
-    static string Sides(CrossroadObject c, Func<TrafficLightDirection, bool> test) =>
+    static string Sides(Func<TrafficLightDirection, bool> test) =>
         string.Concat(Scenes.Directions.Where(test).Select(d => d.ToString()[0]));
 
     public static TrafficLightCollider Light(CrossroadObject c, TrafficLightDirection d) =>
@@ -111,10 +111,10 @@ public static class Host
         foreach (CarObject car in cars) o.WriteLine($"  car {car.movingDirection} at {car.transform.position} moving {car.isMoving}");
         foreach (CrossroadObject c in RoadManager.instance.crossroadObjects)
         {
-            string lights = Sides(c, d => Light(c, d) != null && Light(c, d).on);
-            string pads = Sides(c, d => Light(c, d) != null && Light(c, d).trafficLightToggler.abilityCooldown.activeSelf);
+            string lights = Sides(d => Light(c, d) != null && Light(c, d).on);
+            string pads = Sides(d => Light(c, d) != null && Light(c, d).trafficLightToggler.abilityCooldown.activeSelf);
             int trees = c.treehandlers.Sum(h => h.trees.Count(t => t.gameObject.activeSelf));
-            o.Write($"crossroad at {c.crossroadNodePosition} scale {c.transform.localScale.x:0.##} open {Sides(c, d => Spawn(c, d).gameObject.activeSelf)} lights [{lights}] pads [{pads}] trees {trees}");
+            o.Write($"crossroad at {c.crossroadNodePosition} scale {c.transform.localScale.x:0.##} open {Sides(d => Spawn(c, d).gameObject.activeSelf)} lights [{lights}] pads [{pads}] trees {trees}");
             if (c.trafficLightColliderNorth != null)
                 foreach (TrafficLightDirection d in Scenes.Directions)
                 {
