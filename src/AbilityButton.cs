@@ -50,10 +50,10 @@ public class AbilityButton : MonoBehaviour
         {
             arrowHidden = true;
             arrowImg.rectTransform.DOScaleX(0f, 0.2f);
-            arrowImg.rectTransform.DOScaleY(0f, 0.2f).OnComplete(Killarrowtweens);
+            arrowImg.rectTransform.DOScaleY(0f, 0.2f).OnComplete(KillArrowTweens);
         }
     }
-    void Killarrowtweens()
+    void KillArrowTweens()
     {
         arrowImg.rectTransform.DOKill();
     }

@@ -12,7 +12,7 @@ public enum AbilityType
 public class AbilityManager : MonoBehaviour
 {
     public static AbilityManager instance;
-    public TrafficLightToggler selectedTogger;
+    public TrafficLightToggler selectedToggler;
 
     public AbilityType abilityType;
     public bool abilityActive;

@@ -75,10 +75,10 @@ public class CameraManager : MonoBehaviour
         {
             if (AbilityManager.instance.abilityActive)
             {
-                if (AbilityManager.instance.selectedTogger != null)
+                if (AbilityManager.instance.selectedToggler != null)
                 {
-                    AbilityManager.instance.selectedTogger.abilitySelector.SetActive(false);
-                    AbilityManager.instance.selectedTogger = null;
+                    AbilityManager.instance.selectedToggler.abilitySelector.SetActive(false);
+                    AbilityManager.instance.selectedToggler = null;
                 }
                 AbilityManager.instance.abilityActive = false;
             }

@@ -76,10 +76,10 @@ public class GameManager : MonoBehaviour
         UIManager.instance.UpdateTimeLeft(timeText);
     }
 
-    public string ConvertedTime(float timeToConver)
+    public string ConvertedTime(float timeToConvert)
     {
         string returnTimeString;
-        float t = timeToConver;
+        float t = timeToConvert;
 
         float min = (int)t / 60;
         float sec = t % 60;

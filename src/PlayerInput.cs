@@ -37,13 +37,13 @@ public class PlayerInput : MonoBehaviour
         {
             if (AbilityManager.instance.abilityActive)
             {
-                if (AbilityManager.instance.selectedTogger != null)
+                if (AbilityManager.instance.selectedToggler != null)
                 {
-                    if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                    if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                     {
-                        AbilityManager.instance.selectedTogger.abilitySelector.SetActive(false);
+                        AbilityManager.instance.selectedToggler.abilitySelector.SetActive(false);
                     }
-                    AbilityManager.instance.selectedTogger = null;
+                    AbilityManager.instance.selectedToggler = null;
 
                     
                 }
@@ -66,61 +66,61 @@ public class PlayerInput : MonoBehaviour
                 if (toggler != null)
                 {
                     // if we are over a toggler other than the selected one
-                    if (AbilityManager.instance.selectedTogger != null && toggler != AbilityManager.instance.selectedTogger)
+                    if (AbilityManager.instance.selectedToggler != null && toggler != AbilityManager.instance.selectedToggler)
                     {
                         if (toggler.abilityActive)
                         {
                             return;
                         }
 
-                        if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                        if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                         {
-                            AbilityManager.instance.selectedTogger.abilitySelector.SetActive(false);
+                            AbilityManager.instance.selectedToggler.abilitySelector.SetActive(false);
                         }
 
-                        AbilityManager.instance.selectedTogger = toggler;
+                        AbilityManager.instance.selectedToggler = toggler;
                        
 
-                        if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                        if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                         {
-                            AbilityManager.instance.selectedTogger.abilitySelector.SetActive(true);
+                            AbilityManager.instance.selectedToggler.abilitySelector.SetActive(true);
                         }
                     }
-                    else if (AbilityManager.instance.selectedTogger == null)
+                    else if (AbilityManager.instance.selectedToggler == null)
                     {
                         if (toggler.abilityActive)
                         {
                             return;
                         }
-                        AbilityManager.instance.selectedTogger = toggler;
+                        AbilityManager.instance.selectedToggler = toggler;
 
 
-                        if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                        if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                         {
-                            AbilityManager.instance.selectedTogger.abilitySelector.SetActive(true);
+                            AbilityManager.instance.selectedToggler.abilitySelector.SetActive(true);
                         }
                     }
                 }
                 else if (toggler == null)
                 {
-                    if (AbilityManager.instance.selectedTogger != null)
+                    if (AbilityManager.instance.selectedToggler != null)
                     {
-                        if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                        if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                         {
-                            AbilityManager.instance.selectedTogger.abilitySelector.SetActive(false);
+                            AbilityManager.instance.selectedToggler.abilitySelector.SetActive(false);
                         }
-                        AbilityManager.instance.selectedTogger = null;
+                        AbilityManager.instance.selectedToggler = null;
                     }
 
                 }
             }
-            else if (AbilityManager.instance.selectedTogger != null)
+            else if (AbilityManager.instance.selectedToggler != null)
             {
-                if (AbilityManager.instance.selectedTogger.abilitySelector != null)
+                if (AbilityManager.instance.selectedToggler.abilitySelector != null)
                 {
-                    AbilityManager.instance.selectedTogger.abilitySelector.SetActive(false);
+                    AbilityManager.instance.selectedToggler.abilitySelector.SetActive(false);
                 }
-                AbilityManager.instance.selectedTogger = null;
+                AbilityManager.instance.selectedToggler = null;
 
             }
         }

@@ -209,7 +209,7 @@ public class RoadManager : MonoBehaviour
             UpdateCurrentCrossroads();
             UpdateMaxCars();
 
-            UpdatedCarSpawnCooldown();
+            UpdateCarSpawnCooldown();
 
             if (inGame)
             {
@@ -299,7 +299,7 @@ public class RoadManager : MonoBehaviour
         return returnDirection;
     }
 
-    private void UpdatedCarSpawnCooldown()
+    private void UpdateCarSpawnCooldown()
     {
         // increase spawn rate over time
         carSpawnCooldown -= 0.01f;

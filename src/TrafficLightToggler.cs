@@ -43,10 +43,10 @@ public class TrafficLightToggler : MonoBehaviour
                     {
                         Debug.Log("boost");
 
-                        if (AbilityManager.instance.selectedTogger != null && AbilityManager.instance.selectedTogger == this)
+                        if (AbilityManager.instance.selectedToggler != null && AbilityManager.instance.selectedToggler == this)
                         {
                             abilitySelector.SetActive(false);
-                            AbilityManager.instance.selectedTogger = null;
+                            AbilityManager.instance.selectedToggler = null;
                         }
 
                       
