@@ -96,12 +96,10 @@ public class CameraManager : MonoBehaviour
         //SCROLL CAMERA
         if (Input.GetAxis("Mouse ScrollWheel") > 0.0f && Camera.main.orthographicSize >= 21.0f)
         {
-            Camera.main.orthographicSize =
             Camera.main.orthographicSize -= scrollDistanceIncrement;
         }
         if (Input.GetAxis("Mouse ScrollWheel") < 0.0f && Camera.main.orthographicSize <= 60.0f)
         {
-            Camera.main.orthographicSize =
             Camera.main.orthographicSize += scrollDistanceIncrement;
         }
     }

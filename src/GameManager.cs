@@ -51,10 +51,9 @@ public class GameManager : MonoBehaviour
         }
 
         startTime -= Time.deltaTime;
-        float t = startTime;
 
-        float min = (int)t / 60;
-        float sec = t % 60;
+        float min = (int)startTime / 60;
+        float sec = startTime % 60;
         string minutes = min.ToString();
         string seconds = string.Empty;
         int secToInt = (int)sec;
@@ -78,11 +77,8 @@ public class GameManager : MonoBehaviour
 
     public string ConvertedTime(float timeToConvert)
     {
-        string returnTimeString;
-        float t = timeToConvert;
-
-        float min = (int)t / 60;
-        float sec = t % 60;
+        float min = (int)timeToConvert / 60;
+        float sec = timeToConvert % 60;
         string minutes = min.ToString();
         string seconds = string.Empty;
         int secToInt = (int)sec;
@@ -101,7 +97,6 @@ public class GameManager : MonoBehaviour
             timeLeft = false;
         }
         string timeText = minutes + ":" + seconds;
-        returnTimeString = timeText;
         return timeText;
     }
 
@@ -135,7 +130,6 @@ public class GameManager : MonoBehaviour
         if (RoadManager.instance.activeCars.Count <= 0)
             return;
 
-        int currentCities = RoadManager.instance.currentCrossRoads;
         float stationaryCars = 0;
 
         for (int i = 0; i < RoadManager.instance.activeCars.Count; i++)
@@ -152,8 +146,7 @@ public class GameManager : MonoBehaviour
         }
         else if (stationaryCars > 0)
         {
-            float jamResult = 0;
-            jamResult = stationaryCars / (8 * RoadManager.instance.crossroadObjects.Count);
+            float jamResult = stationaryCars / (8 * RoadManager.instance.crossroadObjects.Count);
             UIManager.instance.UpdateJamMeter(jamResult);
         }
     }

@@ -60,7 +60,7 @@ public class TrafficLightCollider : MonoBehaviour
         buttonMeshRenderer.material.color = offColor;
         boxCollider.enabled = false;
 
-        halo.DOIntensity(0, 0.06f).OnComplete(EnableHalo); ;
+        halo.DOIntensity(0, 0.06f).OnComplete(EnableHalo);
         halo.color = haloOffColor;
         UIManager.instance.UpdateRedLightsText(RoadManager.instance.redLightsLeft);
     }
