@@ -49,7 +49,7 @@ namespace UnityEngine
         static IEnumerable<BoxCollider> Colliders(int layerMask)
         {
             foreach (Component c in Engine.components)
-                if (c is BoxCollider box && box.enabled && !box.gameObject.destroyed && box.gameObject.activeInHierarchy && (layerMask & (1 << box.gameObject.layer)) != 0)
+                if (c is BoxCollider box && box.enabled && box.gameObject.activeInHierarchy && (layerMask & (1 << box.gameObject.layer)) != 0)
                     yield return box;
         }
 
